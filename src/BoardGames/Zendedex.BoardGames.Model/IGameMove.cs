@@ -1,0 +1,7 @@
+namespace Zendedex.BoardGames.Model {
+    /// <summary>
+    /// A single move in a game played on an IGameBoard.
+    /// </summary>
+    public interface IGameMove {
+    }
+}
