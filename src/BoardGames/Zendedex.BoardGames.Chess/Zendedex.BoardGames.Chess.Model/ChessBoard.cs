@@ -1068,7 +1068,7 @@ namespace Zendedex.BoardGames.Chess.Model {
             if (!PositionInBounds(pos)) {
                 return false;
             }
-            return !GetPieceAtPosition(pos).Player.Equals(player);
+            return !PositionIsEmpty(pos) && !GetPieceAtPosition(pos).Player.Equals(player);
         }
         /// <summary>
         /// Returns true if the given position is a valid position in the game board.
