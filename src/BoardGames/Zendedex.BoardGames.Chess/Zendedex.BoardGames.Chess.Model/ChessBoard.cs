@@ -1122,7 +1122,13 @@ namespace Zendedex.BoardGames.Chess.Model {
                     IEnumerable<BoardPosition> piecePos = GetPositionsOfPiece(ptype, byPlayer);
                     foreach (BoardPosition p_section in piecePos) {
                         ChessPiece piece = GetPieceAtPosition(p_section);
-                        set_of_attacked_positions.UnionWith(GetPossibleMoves(p_section, piece).Select(m => m.EndPosition));
+                        if (ptype == ChessPieceType.Pawn) { // a pawn threatens its two forward diagonals, not the squares ahead of it
+                            int forward = byPlayer == WHITE_PLAYER ? -1 : 1;
+                            set_of_attacked_positions.UnionWith(new[] { p_section.Translate(forward, -1), p_section.Translate(forward, 1) }
+                                .Where(p => PositionInBounds(p) && GetPlayerAtPosition(p) != byPlayer));
+                        } else {
+                            set_of_attacked_positions.UnionWith(GetPossibleMoves(p_section, piece).Select(m => m.EndPosition));
+                        }
                     }
                 }
 
