@@ -408,7 +408,7 @@ namespace Zendedex.BoardGames.Chess.Model {
             BoardPosition south_east = KingInQ.Translate(1, 1);
 
             // tends to have edge cases deal with in this first if statement
-            if (KingInQ.Row == 0 || (KingInQ.Row == 7 && KingInQ.Col == 4)) {
+            if ((KingInQ.Row == 0 && KingInQ.Col == 4) || (KingInQ.Row == 7 && KingInQ.Col == 4)) {
                 IEnumerable<ChessMove> possibleMoves = PossibleHorizontalMoves(KingInQ, player);
 
                 // king side castling

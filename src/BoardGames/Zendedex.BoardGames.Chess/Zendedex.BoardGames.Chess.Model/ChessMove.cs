@@ -85,7 +85,6 @@ namespace Zendedex.BoardGames.Chess.Model {
 		public override int GetHashCode() {
 			int hash = StartPosition.GetHashCode();
 			hash = hash * 397 ^ EndPosition.GetHashCode();
-			hash = hash * 397 ^ (byte)MoveType;
 			return hash;
 		}
 

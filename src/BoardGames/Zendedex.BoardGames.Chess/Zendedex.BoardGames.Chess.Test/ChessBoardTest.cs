@@ -203,6 +203,8 @@ namespace Zendedex.BoardGames.Chess.Test {
             Assert.NotEqual(new ChessMove(Pos(6, 4), Pos(4, 4)), new ChessMove(Pos(6, 4), Pos(5, 4)));
             Assert.NotEqual(new ChessMove(Pos(1, 0), Pos(0, 0), ChessPieceType.Queen), new ChessMove(Pos(1, 0), Pos(0, 0), ChessPieceType.Knight));
             Assert.Equal("(6, 4) to (4, 4)", new ChessMove(Pos(6, 4), Pos(4, 4)).ToString());
+            var castles = new HashSet<ChessMove> { new ChessMove(Pos(7, 4), Pos(7, 6), ChessMoveType.CastleKingSide) };
+            Assert.True(castles.Contains(new ChessMove(Pos(7, 4), Pos(7, 6))));
         }
 
         /// <summary>Castling on both sides for both players moves the rook too, and undo puts both back.</summary>
@@ -224,7 +226,15 @@ namespace Zendedex.BoardGames.Chess.Test {
             AssertPiece(board, row, kingSide ? 6 : 2, ChessPieceType.King, player);
             AssertPiece(board, row, kingSide ? 5 : 3, ChessPieceType.Rook, player);
             AssertPiece(board, row, kingSide ? 7 : 0, ChessPieceType.Empty, 0);
-            board.UndoLastMove();
+            // A castled king is offered no second castle, even with a rook beside it again.
+            int other = player == 1 ? 0 : 5, step = player == 1 ? 1 : -1;
+            Play(board, other, 0, other + step, 0);
+            Play(board, row, kingSide ? 5 : 3, row, kingSide ? 2 : 5);
+            Play(board, other + step, 0, other + 2 * step, 0);
+            Assert.DoesNotContain(board.GetPossibleMoves(), m => m.MoveType != ChessMoveType.Normal);
+            for (int i = 0; i < 4; i++) {
+                board.UndoLastMove();
+            }
             AssertPiece(board, row, 4, ChessPieceType.King, player);
             AssertPiece(board, row, kingSide ? 7 : 0, ChessPieceType.Rook, player);
             AssertPiece(board, row, kingSide ? 5 : 3, ChessPieceType.Empty, 0);
