@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Zendedex.BoardGames.Chess.Test {
     /// <summary>
-    /// Tests of ChessBoard as a game program uses it: one a job, then the rules the jobs rest on.
+    /// Tests of ChessBoard through the calls a game program makes, then of the chess rules those calls rest on.
     /// </summary>
     public class ChessBoardTest {
         private static BoardPosition Pos(int row, int col) {
@@ -41,7 +41,7 @@ namespace Zendedex.BoardGames.Chess.Test {
             Assert.Equal((player, advantage), (board.CurrentAdvantage.Player, board.CurrentAdvantage.Advantage));
         }
 
-        /// <summary>J1: the standard layout, white to move with 20 moves.</summary>
+        /// <summary>The standard layout, white to move with 20 moves.</summary>
         [Fact]
         public void StandardGameStartsWithWhiteAndTwentyMoves() {
             var board = new ChessBoard();
@@ -55,7 +55,7 @@ namespace Zendedex.BoardGames.Chess.Test {
             AssertAdvantage(board, 0, 0);
         }
 
-        /// <summary>J2: a custom board holds only its pieces and one king a side.</summary>
+        /// <summary>A custom board holds only its pieces and one king a side.</summary>
         [Fact]
         public void CustomPositionHoldsOnlyItsPieces() {
             var board = Board((7, 4, ChessPieceType.King, 1), (0, 4, ChessPieceType.King, 2), (3, 3, ChessPieceType.Rook, 2));
@@ -65,7 +65,7 @@ namespace Zendedex.BoardGames.Chess.Test {
             Assert.Throws<ArgumentException>(() => Board((7, 4, ChessPieceType.King, 1), (0, 4, ChessPieceType.Rook, 2)));
         }
 
-        /// <summary>J3: a piece's moves, and the board's moves only for the player to move.</summary>
+        /// <summary>A piece's moves, and the board's moves only for the player to move.</summary>
         [Fact]
         public void LegalMovesOfPieces() {
             var board = new ChessBoard();
@@ -76,7 +76,7 @@ namespace Zendedex.BoardGames.Chess.Test {
             Assert.All(board.GetPossibleMoves(), m => Assert.Equal(1, board.GetPlayerAtPosition(m.StartPosition)));
         }
 
-        /// <summary>J4: a move changes the board, the history, the player and the draw counter.</summary>
+        /// <summary>A move changes the board, the history, the player and the draw counter.</summary>
         [Fact]
         public void ApplyMoveMovesThePieceAndPassesTheTurn() {
             var board = new ChessBoard();
@@ -91,7 +91,7 @@ namespace Zendedex.BoardGames.Chess.Test {
             Assert.Equal(1, board.CurrentPlayer);
         }
 
-        /// <summary>J5: undo restores the board, player, captured piece, advantage and draw counter.</summary>
+        /// <summary>Undo restores the board, player, captured piece, advantage and draw counter.</summary>
         [Fact]
         public void UndoRestoresTheLastState() {
             var board = new ChessBoard();
@@ -115,7 +115,7 @@ namespace Zendedex.BoardGames.Chess.Test {
             Assert.Throws<InvalidOperationException>(() => board.UndoLastMove());
         }
 
-        /// <summary>J6: check, checkmate, stalemate, draw and finished.</summary>
+        /// <summary>Check, checkmate, stalemate, draw and finished.</summary>
         [Fact]
         public void EndOfGameFlags() {
             var mate = new ChessBoard();
@@ -141,7 +141,7 @@ namespace Zendedex.BoardGames.Chess.Test {
             Assert.False(stalemate.IsCheckmate);
         }
 
-        /// <summary>J7: captures move the advantage to the player ahead, and back to even.</summary>
+        /// <summary>Captures move the advantage to the player ahead, and back to even.</summary>
         [Fact]
         public void AdvantageFollowsCaptures() {
             var board = new ChessBoard();
@@ -153,7 +153,7 @@ namespace Zendedex.BoardGames.Chess.Test {
             AssertAdvantage(board, 0, 0);
         }
 
-        /// <summary>J8: a pawn threatens its forward diagonals, not the squares ahead of it.</summary>
+        /// <summary>A pawn threatens its forward diagonals, not the squares ahead of it.</summary>
         [Fact]
         public void PawnsThreatenTheirDiagonals() {
             var board = new ChessBoard();
@@ -166,7 +166,7 @@ namespace Zendedex.BoardGames.Chess.Test {
             Assert.False(pawn.PositionIsThreatened(Pos(5, 4), 2));
         }
 
-        /// <summary>J9: the queries on squares and pieces; an empty square is not an enemy.</summary>
+        /// <summary>The queries on squares and pieces; an empty square is not an enemy.</summary>
         [Fact]
         public void QueriesOnSquares() {
             var board = new ChessBoard();
@@ -184,7 +184,7 @@ namespace Zendedex.BoardGames.Chess.Test {
             Assert.False(ChessBoard.PositionInBounds(Pos(0, 8)));
         }
 
-        /// <summary>J10: a game played through IGameBoard.</summary>
+        /// <summary>A game played through IGameBoard.</summary>
         [Fact]
         public void PlaysThroughTheGameBoardInterface() {
             var chess = new ChessBoard();
@@ -196,7 +196,7 @@ namespace Zendedex.BoardGames.Chess.Test {
             Assert.Equal(20, board.GetPossibleMoves().Count());
         }
 
-        /// <summary>J11: moves are equal by their squares and promotion piece, and read "start to end".</summary>
+        /// <summary>Moves are equal by their squares and promotion piece, and read "start to end".</summary>
         [Fact]
         public void MoveValues() {
             Assert.Equal(new ChessMove(Pos(6, 4), Pos(4, 4)), new ChessMove(Pos(6, 4), Pos(4, 4), ChessMoveType.Normal));
