@@ -266,8 +266,7 @@ namespace Zendedex.BoardGames.Chess.Model {
                     }
                 }
             }
-            var res = possible_moves.Where(m => HypotheticalApplyMove(m));
-            return res;
+            return possible_moves.Where(m => HypotheticalApplyMove(m));
         }
         /// <summary>
         /// Returns a the list of moves that can be made given a specific piece.
@@ -474,8 +473,7 @@ namespace Zendedex.BoardGames.Chess.Model {
                     possible_King_moves.Add(new ChessMove(KingInQ, pos));
                 }
             }
-            var poss = possible_King_moves;
-            return poss;
+            return possible_King_moves;
         }
         /// <summary>
         /// Returns the list of possible moves a knight can make from a given position
@@ -635,7 +633,7 @@ namespace Zendedex.BoardGames.Chess.Model {
             if (m.MoveType == ChessMoveType.EnPassant) {
                 BoardPosition enemy_position;
                 if (CurrentPlayer == WHITE_PLAYER ) {
-                    enemy_position = new BoardPosition(m.EndPosition.Translate(1,0).Row, m.EndPosition.Translate(1, 0).Col);
+                    enemy_position = m.EndPosition.Translate(1, 0);
                     Black_Captured_Pieces.Add(GetPieceAtPosition(enemy_position));
                     ChessPieceType captured_type = GetPieceAtPosition(enemy_position).PieceType;
                     ChessPiece captured = new ChessPiece(captured_type, BLACK_PLAYER);
@@ -644,7 +642,7 @@ namespace Zendedex.BoardGames.Chess.Model {
                     CapturedPieceHistory.Push(captured_piece);
                     RemovePieceAtPosition(enemy_position, captured);
                 } else if (CurrentPlayer == BLACK_PLAYER) {
-                    enemy_position = new BoardPosition(m.EndPosition.Translate(-1, 0).Row, m.EndPosition.Translate(-1, 0).Col);
+                    enemy_position = m.EndPosition.Translate(-1, 0);
                     White_Captured_Pieces.Add(GetPieceAtPosition(enemy_position));
                     ChessPieceType captured_type = GetPieceAtPosition(enemy_position).PieceType;
                     ChessPiece captured = new ChessPiece(captured_type, WHITE_PLAYER);
@@ -973,11 +971,11 @@ namespace Zendedex.BoardGames.Chess.Model {
 
             ulong Pawn_W = bitPair & White_Pawn;  //  Anding with 1 will yield value of 1, and all zeroes.
             if (Pawn_W != 0) {
-                return new ChessPiece(ChessPieceType.Pawn, WHITE_PLAYER); ;
+                return new ChessPiece(ChessPieceType.Pawn, WHITE_PLAYER);
             } else {
                 ulong Pawn_B = bitPair & Black_Pawn;
                 if (Pawn_B != 0) {
-                    return new ChessPiece(ChessPieceType.Pawn, BLACK_PLAYER); ;
+                    return new ChessPiece(ChessPieceType.Pawn, BLACK_PLAYER);
                 } else {
                     ulong Rook_W = bitPair & White_Rook;
                     if (Rook_W != 0) {
@@ -1118,7 +1116,6 @@ namespace Zendedex.BoardGames.Chess.Model {
                 if (ptype == ChessPieceType.Empty) {
                     continue;
                 } else {
-                    ChessPiece c_Qpiece = new ChessPiece(ptype, byPlayer);
                     IEnumerable<BoardPosition> piecePos = GetPositionsOfPiece(ptype, byPlayer);
                     foreach (BoardPosition p_section in piecePos) {
                         ChessPiece piece = GetPieceAtPosition(p_section);

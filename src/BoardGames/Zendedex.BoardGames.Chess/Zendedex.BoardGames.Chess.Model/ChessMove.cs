@@ -71,8 +71,7 @@ namespace Zendedex.BoardGames.Chess.Model {
 
 		// Explicit implementation of IEquatable<IGameMove>.
 		bool IEquatable<IGameMove>.Equals(IGameMove other) {
-			ChessMove equals = other as ChessMove;
-			return Equals(equals);
+			return Equals(other as ChessMove);
 		}
 
 		// Equals(object) is used by Linq methods, so overriding Equals(ChessMove) alone is not enough.
