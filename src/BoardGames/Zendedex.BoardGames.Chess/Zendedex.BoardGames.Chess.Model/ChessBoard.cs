@@ -124,9 +124,9 @@ namespace Zendedex.BoardGames.Chess.Model {
                 }
             }
             if (Point_Values[0] > Point_Values[1]) {
-                CurrentAdvantage = new GameAdvantage(1, Point_Values[0] - Point_Values[1]);
+                CurrentAdvantage = new GameAdvantage(WHITE_PLAYER, Point_Values[0] - Point_Values[1]);
             } else if (Point_Values[0] < Point_Values[1]) {
-                CurrentAdvantage = new GameAdvantage(2, Point_Values[1] - Point_Values[0]);
+                CurrentAdvantage = new GameAdvantage(BLACK_PLAYER, Point_Values[1] - Point_Values[0]);
             } else {
                 CurrentAdvantage = new GameAdvantage(0, 0);
             }
@@ -609,12 +609,12 @@ namespace Zendedex.BoardGames.Chess.Model {
             }
             ApplyMove(m);
             if (CurrentPlayer == WHITE_PLAYER) {
-                if (PositionIsThreatened(cKing, 1)) {
+                if (PositionIsThreatened(cKing, WHITE_PLAYER)) {
                     UndoLastMove();
                     return false;
                 }
             } else if (CurrentPlayer == BLACK_PLAYER) {
-                if (PositionIsThreatened(cKing, 2)) {
+                if (PositionIsThreatened(cKing, BLACK_PLAYER)) {
                     UndoLastMove();
                     return false;
                 }
@@ -1017,7 +1017,7 @@ namespace Zendedex.BoardGames.Chess.Model {
                                                         if (King_B != 0) {
                                                             return new ChessPiece(ChessPieceType.King, BLACK_PLAYER);
                                                         } else {
-                                                            return new ChessPiece(ChessPieceType.Empty, 0);
+                                                            return new ChessPiece(ChessPieceType.Empty, EMPTY_SPACE);
                                                         }
                                                     }
 
