@@ -100,9 +100,9 @@ namespace Zendedex.BoardGames.Chess.Model {
         /// </summary>
         public ChessBoard(IEnumerable<Tuple<BoardPosition, ChessPiece>> startingPositions) : this() {
             ClearBoard();
-            var wkCount = startingPositions.Where(t => t.Item2.Player == WHITE_PLAYER && t.Item2.PieceType == ChessPieceType.King);
-            var bkCount = startingPositions.Where(t => t.Item2.Player == BLACK_PLAYER && t.Item2.PieceType == ChessPieceType.King);
-            if (wkCount.Count() != 1 || bkCount.Count() != 1) {
+            var whiteKings = startingPositions.Where(t => t.Item2.Player == WHITE_PLAYER && t.Item2.PieceType == ChessPieceType.King);
+            var blackKings = startingPositions.Where(t => t.Item2.Player == BLACK_PLAYER && t.Item2.PieceType == ChessPieceType.King);
+            if (whiteKings.Count() != 1 || blackKings.Count() != 1) {
                 throw new ArgumentException("A chess board must have a single king for each player");
             }
             // new clear board because we need the "GetPosition" function for it to run can't use on empty board
@@ -346,7 +346,7 @@ namespace Zendedex.BoardGames.Chess.Model {
                     possible_Pawn_moves.Add(new ChessMove(PawnInQ, end_pos));
                 }
             }
-            if (CanEnPessant(PawnInQ, take_left)) {
+            if (CanEnPassant(PawnInQ, take_left)) {
                 BoardPosition end_pos = PawnInQ.Translate(take_left);
                 possible_Pawn_moves.Add(new ChessMove(PawnInQ, end_pos, ChessMoveType.EnPassant));
             }
@@ -362,14 +362,14 @@ namespace Zendedex.BoardGames.Chess.Model {
                     possible_Pawn_moves.Add(new ChessMove(PawnInQ, end_pos));
                 }
             }
-            if (CanEnPessant(PawnInQ, take_right)) {
+            if (CanEnPassant(PawnInQ, take_right)) {
                 BoardPosition end_pos = PawnInQ.Translate(take_right);
                 possible_Pawn_moves.Add(new ChessMove(PawnInQ, end_pos, ChessMoveType.EnPassant));
             }
             return possible_Pawn_moves;
         }
 
-        bool CanEnPessant(BoardPosition pawn_pos, BoardDirection attack_dir) {
+        bool CanEnPassant(BoardPosition pawn_pos, BoardDirection attack_dir) {
             if (mMoveHistory.Count == 0) {
                 return false;
             }
@@ -391,7 +391,7 @@ namespace Zendedex.BoardGames.Chess.Model {
         /// <summary>
         /// Returns the list of possible moves a king can make from a given position
         /// </summary>
-        public IEnumerable<ChessMove> PossibleKingMoves(BoardPosition KingInQ, ChessPiece player) {
+        public IEnumerable<ChessMove> PossibleKingMoves(BoardPosition KingInQ, ChessPiece piece) {
             var possible_King_moves = new List<ChessMove>();
 
             // list of king move positions
@@ -408,10 +408,10 @@ namespace Zendedex.BoardGames.Chess.Model {
 
             // tends to have edge cases deal with in this first if statement
             if ((KingInQ.Row == 0 && KingInQ.Col == 4) || (KingInQ.Row == 7 && KingInQ.Col == 4)) {
-                IEnumerable<ChessMove> possibleMoves = PossibleHorizontalMoves(KingInQ, player);
+                IEnumerable<ChessMove> possibleMoves = PossibleHorizontalMoves(KingInQ, piece);
 
                 // king side castling
-                if (player.Player == WHITE_PLAYER) {
+                if (piece.Player == WHITE_PLAYER) {
                     if (White_KingSide_Castling) {
                         if (possibleMoves.Select(h => h.EndPosition)
                             .Where(h => GetPieceAtPosition(h).PieceType == ChessPieceType.Empty)
@@ -469,7 +469,7 @@ namespace Zendedex.BoardGames.Chess.Model {
             // check to make sure the king moves in these spots are valid
             foreach (BoardPosition pos in check_list) {
                 // make sure the position is in bounds and also the player on the other side is not the same as the original player
-                if (PositionInBounds(pos) && (GetPieceAtPosition(pos).Player != player.Player)) {
+                if (PositionInBounds(pos) && (GetPieceAtPosition(pos).Player != piece.Player)) {
                     possible_King_moves.Add(new ChessMove(KingInQ, pos));
                 }
             }
@@ -478,7 +478,7 @@ namespace Zendedex.BoardGames.Chess.Model {
         /// <summary>
         /// Returns the list of possible moves a knight can make from a given position
         /// </summary>
-        public IEnumerable<ChessMove> PossibleKnightMoves(BoardPosition KnightInQ, ChessPiece player) {
+        public IEnumerable<ChessMove> PossibleKnightMoves(BoardPosition KnightInQ, ChessPiece piece) {
             var possible_Knight_moves = new List<ChessMove>();
             var check_list = new List<BoardPosition>();
             // Creates a 2d list of all 8 squares a knight can possibly move to when its in a certain position
@@ -504,7 +504,7 @@ namespace Zendedex.BoardGames.Chess.Model {
             // check to make sure the knight moves in these spots are valid
             foreach (BoardPosition pos in check_list) {
                 // make sure the position is in bounds and also the player on the other side is not the same as the original player
-                if (PositionInBounds(pos) && (GetPieceAtPosition(pos).Player != player.Player)) {
+                if (PositionInBounds(pos) && (GetPieceAtPosition(pos).Player != piece.Player)) {
                     possible_Knight_moves.Add(new ChessMove(KnightInQ, pos));
                 }
             }
@@ -1117,14 +1117,14 @@ namespace Zendedex.BoardGames.Chess.Model {
                     continue;
                 } else {
                     IEnumerable<BoardPosition> piecePos = GetPositionsOfPiece(ptype, byPlayer);
-                    foreach (BoardPosition p_section in piecePos) {
-                        ChessPiece piece = GetPieceAtPosition(p_section);
+                    foreach (BoardPosition pos in piecePos) {
+                        ChessPiece piece = GetPieceAtPosition(pos);
                         if (ptype == ChessPieceType.Pawn) { // a pawn threatens its two forward diagonals, not the squares ahead of it
                             int forward = byPlayer == WHITE_PLAYER ? -1 : 1;
-                            set_of_attacked_positions.UnionWith(new[] { p_section.Translate(forward, -1), p_section.Translate(forward, 1) }
+                            set_of_attacked_positions.UnionWith(new[] { pos.Translate(forward, -1), pos.Translate(forward, 1) }
                                 .Where(p => PositionInBounds(p) && GetPlayerAtPosition(p) != byPlayer));
                         } else {
-                            set_of_attacked_positions.UnionWith(GetPossibleMoves(p_section, piece).Select(m => m.EndPosition));
+                            set_of_attacked_positions.UnionWith(GetPossibleMoves(pos, piece).Select(m => m.EndPosition));
                         }
                     }
                 }
